@@ -24,6 +24,7 @@ namespace KNmHdgeoBD.ServiceReference {
         object AS_DataRequest(string ProviderName, object[] Data);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmHdgeoWCF/AS_GetProviderNames", ReplyAction="http://kactus/IKNmHdgeoWCF/AS_GetProviderNamesResponse")]
+        [System.ServiceModel.ServiceKnownType(typeof(object[]))]
         object AS_GetProviderNames();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmHdgeoWCF/AS_GetParams", ReplyAction="http://kactus/IKNmHdgeoWCF/AS_GetParamsResponse")]
