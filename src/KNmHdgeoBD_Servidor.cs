@@ -200,11 +200,11 @@ namespace KNmHdgeoBD {
             } catch (System.ServiceModel.CommunicationException er) {
                 p_data_out = 0;
                 p_txtError = er.Message;
-                return 0;
+                return 1;
             } catch (TimeoutException er2) {
                 p_data_out = 0;
                 p_txtError = er2.Message;
-                return 0;            
+                return 1;            
             } catch (Exception err) {
                 throw new COMException(err.Message);
             }

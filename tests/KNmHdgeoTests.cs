@@ -155,6 +155,9 @@ namespace KNmHdgeoBD.Tests {
                 servidor.Iniciar("otro=clave");
                 COMException err = Assert.Throws<COMException>(() => g.AS_GetRecords("x", -1, out recs, 0, "SELECT 1", ref param, ref dueno));
                 Assert.Contains("clave incorrectos", err.Message);
+
+                servidor.Detener();
+                Assert.Throws<COMException>(() => g.AS_GetRecords("x", -1, out recs, 0, "SELECT 1", ref param, ref dueno));
             } finally {
                 servidor.Detener();
                 servidor.Iniciar("ana=secreto");
