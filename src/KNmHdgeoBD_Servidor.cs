@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using KactusDiscovery;
 using KNmHdgeoBD.ServiceReference;
 using System.ServiceModel;
-using System.Net.NetworkInformation;
 
 /*Imports pata midas*/
 

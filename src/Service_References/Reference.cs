@@ -1,9 +1,3 @@
-using System;
-using KNmHdgeoBD;
-using KactusDiscovery;
-using System.ServiceModel;
-using KNmHdgeoBD.ServiceReference;
-
 #pragma warning disable 1591
 
 namespace KNmHdgeoBD.ServiceReference {
