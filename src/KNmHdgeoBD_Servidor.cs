@@ -20,8 +20,8 @@ namespace KNmHdgeoBD {
         private object g_data_out;
         private string g_Txterror;
 
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
@@ -168,15 +168,15 @@ namespace KNmHdgeoBD {
         }
 
         private void InicializaServer() {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB) {
-            g_valueA = valueA;
-            g_valueB = valueB; 
-            com = new ServiceWrapper<IKNmHdgeoWCF>(valueA, valueB).Channel;
+        public void Set_Appserver(string pStServidor, string pStPuerto) {
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto; 
+            com = new ServiceWrapper<IKNmHdgeoWCF>(pStServidor, pStPuerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e) {
