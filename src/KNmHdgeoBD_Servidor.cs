@@ -281,8 +281,7 @@ namespace KNmHdgeoBD {
         public int GenerarRMT(object pDataIN) {
             try {
                 object[] aData = (object[])pDataIN;
-                int a = com.GenerarRMT(aData);
-                return a;
+                return com.GenerarRMT(aData);
             } catch (FaultException err) {
                 throw new COMException(err.Message);
             } catch (System.ServiceModel.CommunicationException er) {
